@@ -48,11 +48,11 @@ namespace TalveNor.Client.Pages
             {
                 // Each tab gets its own outer sequence number (4, 5, 6) and its own region, so
                 // RenderTab can reuse the same inner numbers for every tab.
-                RenderTab(tabs, 4, "Todos", listaDeLockers, "No hay lockers.", "NroSerieLocker", "EmpresaNavigation", true);
-                RenderTab(tabs, 5, "Asignados", listaDeAsignados, "No hay lockers asignados aún.", "NroSerieLocker", "Empresa", false);
+                RenderTab(tabs, 4, "Todos", () => listaDeLockers, "No hay lockers.", "NroSerieLocker", "EmpresaNavigation", true);
+                RenderTab(tabs, 5, "Asignados", () => listaDeAsignados, "No hay lockers asignados aún.", "NroSerieLocker", "Empresa", false);
                 // The unassigned tab passes no company property, so its grid has no company
                 // column.
-                RenderTab(tabs, 6, "Sin asignar", listaDeSinAsignar, "Todos los lockers ya fueron asignados.", "NroSerie", null, true);
+                RenderTab(tabs, 6, "Sin asignar", () => listaDeSinAsignar, "Todos los lockers ya fueron asignados.", "NroSerieLocker", null, true);
             }));
             builder.CloseComponent();
         }
@@ -62,7 +62,7 @@ namespace TalveNor.Client.Pages
         /// every call. The sequence argument must stay different for each call within the same
         /// parent.
         /// </summary>
-        private void RenderTab(RenderTreeBuilder builder, int sequence, string titulo, List<Locker>? lista, string textoVacio, string propiedadSerie, string? propiedadEmpresa, bool conAsignar)
+        private void RenderTab(RenderTreeBuilder builder, int sequence, string titulo, Func<List<Locker>?> lista, string textoVacio, string propiedadSerie, string? propiedadEmpresa, bool conAsignar)
         {
             builder.OpenRegion(sequence);
             builder.OpenComponent<RadzenTabsItem>(0);
@@ -70,8 +70,9 @@ namespace TalveNor.Client.Pages
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(content =>
             {
                 // The list is null until the first load finishes, so the tab renders empty then
-                // instead of a grid with no data.
-                if (lista != null)
+                // instead of a grid with no data. The list is read when the content renders: the
+                // tabs render a tab's content from the fragment they were given before.
+                if (lista() != null)
                 {
                     content.OpenElement(3, "div");
                     content.AddAttribute(4, "class", "tablacontent");
@@ -88,7 +89,7 @@ namespace TalveNor.Client.Pages
                     content.AddAttribute(15, "EmptyText", textoVacio);
                     // The cast makes the grid receive its Data parameter as IEnumerable<Locker>,
                     // the type that parameter expects.
-                    content.AddAttribute(16, "Data", (IEnumerable<Locker>)lista);
+                    content.AddAttribute(16, "Data", (IEnumerable<Locker>)lista());
                     // With Or, a row stays visible when it matches any one column filter, not all
                     // of them.
                     content.AddAttribute(17, "LogicalFilterOperator", LogicalFilterOperator.Or);
@@ -205,12 +206,14 @@ namespace TalveNor.Client.Pages
                 .WithUrl(NavigationManager.ToAbsoluteUri("/serverhub"))
                 .Build();
 
-            // On this server message, only the full list is fetched again. The assigned and
-            // unassigned lists keep their previous contents until OnInitializedAsync runs again.
+            // On this server message, the full list is fetched again and split into the assigned
+            // and unassigned lists, as above.
             hubConnection.On("UpdateLockerList", async () =>
             {
                 // Actualiza la lista en el cliente, volvemos a traer todos los datos.
                 listaDeLockers = await config2.GetListaDeLockers();
+                listaDeAsignados = listaDeLockers.Where(locker => locker.Empresa.HasValue).ToList();
+                listaDeSinAsignar = listaDeLockers.Where(locker => !locker.Empresa.HasValue).ToList();
                 // The refetch happens inside the hub callback, so a re-render is requested
                 // explicitly.
                 StateHasChanged(); // Vuelve a renderizar

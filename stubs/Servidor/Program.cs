@@ -1,0 +1,2 @@
+// Stand-in for the locker server, which is not in this repository: see Servidor.cs.
+TalveNor.Servidor.Servidor.Crear(args).Run();
