@@ -16,7 +16,7 @@ namespace TalveNor.Client.Pages
     /// "UpdateLockerList".
     /// </summary>
     [Route("/info/{idLocker:int}")]
-    public class Info : ComponentBase
+    public class Info : ComponentBase, IAsyncDisposable
     {
         [Parameter]
         public int idLocker { get; set; }
@@ -154,9 +154,15 @@ namespace TalveNor.Client.Pages
                 await Update();
             });
 
-            // Nothing in this class stops or disposes the connection, so it keeps running after
-            // the user navigates away from the page.
+            // DisposeAsync stops the connection when the user navigates away from the page.
             await hubConnection.StartAsync();
+        }
+        public async ValueTask DisposeAsync()
+        {
+            if (hubConnection != null)
+            {
+                await hubConnection.DisposeAsync();
+            }
         }
         private async Task Update()
         {

@@ -14,7 +14,7 @@ using Radzen.Blazor;
 namespace TalveNor.Client.Pages
 {
     [Route("/locker")]
-    public class Lockers : ComponentBase
+    public class Lockers : ComponentBase, IAsyncDisposable
     {
 
         //  -*-*-*-*-*-*-*-* INYECTION *-*-*-*-*-*-*-*
@@ -202,6 +202,9 @@ namespace TalveNor.Client.Pages
             listaDeEmpresas = await config2.GetListaDeEmpresas();
 
             // -*-*-*-*-*-*-*-* UPDATE LIST *-*-*-*-*-*-*-*
+            // The reloads after delete and assign run this method again, so the previous
+            // connection is stopped before the new one starts.
+            await DisposeAsync();
             hubConnection = new HubConnectionBuilder()
                 .WithUrl(NavigationManager.ToAbsoluteUri("/serverhub"))
                 .Build();
@@ -219,6 +222,14 @@ namespace TalveNor.Client.Pages
                 StateHasChanged(); // Vuelve a renderizar
             });
             await hubConnection.StartAsync();
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            if (hubConnection != null)
+            {
+                await hubConnection.DisposeAsync();
+            }
         }
 
         //  -*-*-*-*-*-*-*-* NOTIFICACIONES *-*-*-*-*-*-*-*

@@ -24,9 +24,12 @@ namespace TalveNor.Tests
             }
             await AvisarCambio();
             EsperarActualizacion(pagina, () => Assert.Equal(2, pagina.FindComponents<FeatherLock>().Count));
+            EsperarConexiones(1);
 
             await Pulsar(pagina, () => pagina.Find("button[title=Volver]"));
             Assert.EndsWith("/locker", Direccion);
+            await DisposeComponentsAsync();
+            EsperarConexiones(0);
         }
     }
 }

@@ -68,6 +68,10 @@ namespace TalveNor.Tests
             await Pulsar(pagina, () => pagina.Find("button[title=Eliminar]"));
             pagina.WaitForAssertion(() => Assert.Equal(["A-1", "C-3"], Series(pagina)));
             Assert.DoesNotContain(Almacen.Lockers, locker => locker.NroSerieLocker == "B-2");
+            // The reload after the delete replaces the page's hub connection, and leaving the page stops it.
+            EsperarConexiones(1);
+            await DisposeComponentsAsync();
+            EsperarConexiones(0);
         }
 
         [Fact]

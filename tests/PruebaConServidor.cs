@@ -8,6 +8,7 @@ using Radzen;
 using TalveNor.Client;
 using TalveNor.Client.Cliente;
 using TalveNor.Servidor;
+using Xunit;
 
 namespace TalveNor.Tests
 {
@@ -19,11 +20,20 @@ namespace TalveNor.Tests
     {
         private readonly WebApplication servidor;
         private readonly Navegacion navegacion;
+        private int conexionesAbiertas;
 
         protected PruebaConServidor()
         {
             DefaultWaitTimeout = TimeSpan.FromSeconds(10);
             servidor = Servidor.Servidor.Crear(["--urls", "http://127.0.0.1:0", "--DataFile", "datos-de-prueba.json"]);
+            // A hub connection is a WebSocket request that stays open until the client stops it.
+            servidor.Use(async (contexto, siguiente) =>
+            {
+                var esConexion = contexto.Request.Headers.Upgrade == "websocket";
+                if (esConexion) Interlocked.Increment(ref conexionesAbiertas);
+                try { await siguiente(); }
+                finally { if (esConexion) Interlocked.Decrement(ref conexionesAbiertas); }
+            });
             servidor.StartAsync().GetAwaiter().GetResult();
             var direccion = new Uri(servidor.Urls.First() + "/");
             Services.AddServiciosDelCliente(direccion);
@@ -48,6 +58,13 @@ namespace TalveNor.Tests
         protected void Confirmar(bool respuesta) => JSInterop.Setup<bool>("confirm", _ => true).SetResult(respuesta);
 
         protected Task AvisarCambio() => servidor.Services.GetRequiredService<IHubContext<ServerHub>>().Clients.All.SendAsync("UpdateLockerList");
+
+        /// <summary>Waits until the server holds this many hub connections.</summary>
+        protected void EsperarConexiones(int cuantas)
+        {
+            SpinWait.SpinUntil(() => conexionesAbiertas == cuantas, TimeSpan.FromSeconds(10));
+            Assert.Equal(cuantas, conexionesAbiertas);
+        }
 
         /// <summary>The row of a grid that holds the text.</summary>
         protected static IElement Fila(IRenderedComponent<IComponent> pagina, string texto) =>
