@@ -76,7 +76,7 @@ namespace TalveNor.Client.Pages
                 builder.AddAttribute(16, "style", "position:relative;");
                 builder.OpenComponent<RadzenDataGrid<string>>(17);
                 builder.AddAttribute(18, "AllowColumnResize", true);
-                builder.AddAttribute(19, "AllowAllowAlternatingRows", "true");
+                builder.AddAttribute(19, "AllowAlternatingRows", true);
                 builder.AddAttribute(20, "FilterMode", FilterMode.Advanced);
                 builder.AddAttribute(21, "AllowSorting", false);
                 builder.AddAttribute(22, "PageSize", 8);

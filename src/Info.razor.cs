@@ -65,7 +65,7 @@ namespace TalveNor.Client.Pages
                 builder.AddAttribute(12, "style", "position:relative;");
                 builder.OpenComponent<RadzenDataGrid<Box>>(13);
                 builder.AddAttribute(14, "AllowColumnResize", true);
-                builder.AddAttribute(15, "AllowAllowAlternatingRows", "true");
+                builder.AddAttribute(15, "AllowAlternatingRows", true);
                 builder.AddAttribute(16, "FilterMode", FilterMode.Advanced);
                 builder.AddAttribute(17, "AllowSorting", false);
                 builder.AddAttribute(18, "PageSize", 25);

@@ -79,7 +79,7 @@ namespace TalveNor.Client.Pages
                     content.AddAttribute(5, "style", "position:relative;");
                     content.OpenComponent<RadzenDataGrid<Locker>>(6);
                     content.AddAttribute(7, "AllowColumnResize", true);
-                    content.AddAttribute(8, "AllowAllowAlternatingRows", "true");
+                    content.AddAttribute(8, "AllowAlternatingRows", true);
                     content.AddAttribute(9, "FilterMode", FilterMode.Advanced);
                     content.AddAttribute(10, "AllowSorting", false);
                     content.AddAttribute(11, "PageSize", 8);
