@@ -86,7 +86,7 @@ namespace TalveNor.Client.Pages
                 builder.AddAttribute(26, "EmptyText", "No hay lockers asignados a esta empresa aún.");
                 // The grid is bound to whatever list the last load returned; a reload assigns a
                 // new list rather than changing this one in place.
-                builder.AddAttribute(27, "Data", (IEnumerable<string>)listaLockersEmpresa);
+                builder.AddAttribute(27, "Data", listaLockersEmpresa);
                 builder.AddAttribute(28, "LogicalFilterOperator", LogicalFilterOperator.Or);
                 builder.AddAttribute(29, "PagerHorizontalAlign", HorizontalAlign.Center);
                 builder.AddAttribute(30, "Columns", (RenderFragment)(columnas =>
@@ -125,8 +125,8 @@ namespace TalveNor.Client.Pages
                 builder.AddMarkupContent(46, "<br>");
                 builder.AddMarkupContent(47, "<label><strong>Lockers no asignados</strong></label>\r\n    <br>");
                 builder.OpenComponent<RadzenDropDown<string>>(48);
-                builder.AddAttribute(49, "Data", (System.Collections.IEnumerable)listaLockersLibres);
-                builder.AddAttribute(50, "Value", (object)lockerParaAgregar);
+                builder.AddAttribute(49, "Data", listaLockersLibres);
+                builder.AddAttribute(50, "Value", lockerParaAgregar);
                 // Two-way binding by hand: ValueChanged writes the choice back to the field and
                 // ValueExpression tells the dropdown which field it is bound to.
                 builder.AddAttribute(51, "ValueChanged", EventCallback.Factory.Create<string>(this, valor => lockerParaAgregar = valor));

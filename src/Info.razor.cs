@@ -73,7 +73,7 @@ namespace TalveNor.Client.Pages
                 builder.AddAttribute(20, "ShowPagingSummary", true);
                 builder.AddAttribute(21, "FilterCaseSensitivity", FilterCaseSensitivity.CaseInsensitive);
                 builder.AddAttribute(22, "EmptyText", "No hay boxes asignados.");
-                builder.AddAttribute(23, "Data", (IEnumerable<Box>)locker.Boxes);
+                builder.AddAttribute(23, "Data", locker.Boxes);
                 builder.AddAttribute(24, "LogicalFilterOperator", LogicalFilterOperator.Or);
                 builder.AddAttribute(25, "PagerHorizontalAlign", HorizontalAlign.Center);
                 builder.AddAttribute(26, "Columns", (RenderFragment)(columnas =>

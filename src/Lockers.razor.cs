@@ -87,9 +87,7 @@ namespace TalveNor.Client.Pages
                     content.AddAttribute(13, "ShowPagingSummary", true);
                     content.AddAttribute(14, "FilterCaseSensitivity", FilterCaseSensitivity.CaseInsensitive);
                     content.AddAttribute(15, "EmptyText", textoVacio);
-                    // The cast makes the grid receive its Data parameter as IEnumerable<Locker>,
-                    // the type that parameter expects.
-                    content.AddAttribute(16, "Data", (IEnumerable<Locker>)lista());
+                    content.AddAttribute(16, "Data", lista());
                     // With Or, a row stays visible when it matches any one column filter, not all
                     // of them.
                     content.AddAttribute(17, "LogicalFilterOperator", LogicalFilterOperator.Or);
