@@ -40,12 +40,12 @@ namespace TalveNor.Client.Pages
 
 
 
-		public async Task alertaDelete(TalveNor.Shared.Models.Token Token)
+		public async Task alertaDelete(TalveNor.Shared.Models.Token token)
 		{
 			var result = await Swal.FireAsync(new SweetAlertOptions
 			{
 				Title = "¿Está seguro?",
-				Text = $"Eliminará el token {Token.Token1} del box {Token.IdBox}",
+				Text = $"Eliminará el token {token.Token1} del box {token.IdBox}",
 				Icon = SweetAlertIcon.Warning,
 				ShowCancelButton = true,
 				ConfirmButtonText = "Eliminar",
@@ -55,7 +55,7 @@ namespace TalveNor.Client.Pages
 			// cancelling or dismissing the dialog leaves it empty.
 			if (!String.IsNullOrEmpty(result.Value))
 			{
-				await deleteToken(Token);
+				await deleteToken(token);
 
 			}
 
@@ -63,9 +63,9 @@ namespace TalveNor.Client.Pages
 
 		}
 
-		public async Task deleteToken(TalveNor.Shared.Models.Token locker)
+		public async Task deleteToken(TalveNor.Shared.Models.Token token)
 		{
-			if (await config.DeleteToken(locker))
+			if (await config.DeleteToken(token))
 			{
 				ShowNotification(new NotificationMessage
 				{
